@@ -47,6 +47,8 @@ namespace Evrino.Core.Utility
         {
             Config conf = Config.GetInstance;
             Directory.CreateDirectory(conf.LogDir);
+            // 前回の出力先を閉じてから設定し直す
+            LogManager.GetRepository(typeof(Logger).Assembly).ResetConfiguration();
 
             // ログフォルダに日付ごとのファイルを出力
             RollingFileAppender appender = new RollingFileAppender
@@ -60,7 +62,6 @@ namespace Evrino.Core.Utility
                 Layout = new PatternLayout("%date{yyyy/MM/dd HH:mm:ss.fff} [%thread] %-5level %message%newline"),
             };
             appender.ActivateOptions();
-            LogManager.GetRepository(typeof(Logger).Assembly).ResetConfiguration();
             BasicConfigurator.Configure(LogManager.GetRepository(typeof(Logger).Assembly), appender);
 
             // 保存期限切れのログを削除
