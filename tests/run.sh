@@ -14,7 +14,17 @@ if [ -n "$need" ]; then
 fi
 
 bash db/start.sh reset
+ssl=${EVRINO_PGDATA:-/tmp/evrino-pg}/ssl
 
 dotnet build tests/Evrino.LabelPrint.Tests.csproj -nologo -v q
+# スタンドイン：user32（exe の隣）、Web API、SMTP（DB と同じ localhost の証明書）
+gcc -shared -fPIC -o tests/bin/libuser32.so stubs/user32.c
+maildir=$(mktemp -d)
+python3 stubs/webapi.py --port 18080 --client-id evrino --client-secret evrino-secret &
+webapi=$!
+/usr/bin/python3 stubs/smtp.py --port 2525 --user evrino --password evrino --cert "$ssl/server.crt" --key "$ssl/server.key" --maildir "$maildir" &
+smtp=$!
+trap 'kill $webapi $smtp 2>/dev/null || true' EXIT
+export SMTP_STUB_MAILDIR=$maildir
 cd tests/bin
 MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe Evrino.LabelPrint.Tests.dll -noappdomain
