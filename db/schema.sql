@@ -19,7 +19,7 @@ INSERT INTO M_SYSTEM (KEY_ID, VAL, NOTE) VALUES
   ('SYS_AUTO_REBOOT_CY', '1', '自動再起動周期'),
   ('SYS_AUTO_REBOOT_WDAY', '0', '自動再起動曜日'),
   ('SYS_AUTO_REBOOT_DATE', '1', '自動再起動日付'),
-  ('SYS_DUMP_SAVE_PATH', '/tmp/evrino/dump', 'ダンプ保存先'),
+  ('SYS_DUMP_SAVE_PATH', '/tmp/evrino/dump/', 'ダンプ保存先'),
   ('SYS_DUMP_SAVE_DAYS', '7', 'ダンプ保存日数'),
   ('SYS_RESULT_SAVE_DAYS', '30', 'Wis実績ファイル保存日数'),
   ('SYS_PASSWORD', '', 'パスワード'),

@@ -31,7 +31,7 @@ for sub in ("tmp", "new", "cur"):
 
 def authenticator(server, session, envelope, mechanism, auth_data):
     ok = auth_data.login.decode() == args.user and auth_data.password.decode() == args.password
-    return AuthResult(success=ok)
+    return AuthResult(success=ok, handled=False)
 
 
 controller = Controller(Mailbox(args.maildir), hostname="127.0.0.1", port=args.port, server_hostname="localhost",
