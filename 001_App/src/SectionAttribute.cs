@@ -28,8 +28,8 @@ namespace App
         /// <returns>表示テキスト</returns>
         public static string GetText<T>(object val)
         {
-            // Only public fields are examined, which for an enum are its named values.
-            foreach (MemberInfo m in typeof(T).GetMembers())
+            // Only public static fields are examined, which for an enum are its named values.
+            foreach (MemberInfo m in typeof(T).GetMembers(BindingFlags.Public | BindingFlags.Static))
             {
                 if (m.MemberType == MemberTypes.Field)
                 {
