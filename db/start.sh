@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# ローカルの PostgreSQL（127.0.0.1:5433、SSL 有効、テスト用 CA の証明書）を用意して起動し、
+# 不足パッケージを入れ、ローカルの PostgreSQL（127.0.0.1:5433、SSL 有効、テスト用 CA の証明書）を用意して起動し、
 # 初回（または reset 指定時）にスキーマと設定行を読み込む。
 #   bash db/start.sh         起動（データベースが無ければ作成）
 #   bash db/start.sh reset   データベースを作り直す
@@ -14,6 +14,16 @@ pg() { su postgres -s /bin/bash -c "$*"; }
 if [ "${1:-}" = stop ]; then
   [ -f "$DATA/cluster/postmaster.pid" ] && pg "$PGBIN/pg_ctl -D $DATA/cluster -m fast stop" || true
   exit 0
+fi
+
+# 不足するパッケージ（プログラムとテストが使うもの）を入れる
+need=""
+for p in mono-complete xvfb xauth postgresql fonts-ipafont python3-aiosmtpd socat gcc; do
+  dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+done
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 
 if [ ! -f "$DATA/cluster/PG_VERSION" ]; then
