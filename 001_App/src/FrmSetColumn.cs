@@ -111,11 +111,12 @@ namespace App
 
                 foreach (DataGridViewColumn col in Grid.Columns)
                 {
-                    bp.RemoveRange(3, bp.Count - 3);
-                    bp.Append("p4", DbParameterType.Varchar, col.Name);
-                    bp.Append("p5", DbParameterType.Numeric, col.Visible ? 1 : 0);
-                    bp.Append("p6", DbParameterType.Numeric, col.Width);
-                    Database.GetInstance.Execute(sql, bp);
+                    BindParams ip = new BindParams();
+                    ip.AddRange(bp);
+                    ip.Append("p4", DbParameterType.Varchar, col.Name);
+                    ip.Append("p5", DbParameterType.Numeric, col.Visible ? 1 : 0);
+                    ip.Append("p6", DbParameterType.Numeric, col.Width);
+                    Database.GetInstance.Execute(sql, ip);
                 }
 
                 Database.GetInstance.Commit();
