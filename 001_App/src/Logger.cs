@@ -48,7 +48,8 @@ namespace Evrino.Core.Utility
             Config conf = Config.GetInstance;
             Directory.CreateDirectory(conf.LogDir);
             // 前回の出力先を閉じてから設定し直す
-            LogManager.GetRepository(typeof(Logger).Assembly).ResetConfiguration();
+            log4net.Repository.ILoggerRepository repository = LogManager.GetRepository(typeof(Logger).Assembly);
+            repository.ResetConfiguration();
 
             // ログフォルダに日付ごとのファイルを出力
             RollingFileAppender appender = new RollingFileAppender
@@ -62,7 +63,7 @@ namespace Evrino.Core.Utility
                 Layout = new PatternLayout("%date{yyyy/MM/dd HH:mm:ss.fff} [%thread] %-5level %message%newline"),
             };
             appender.ActivateOptions();
-            BasicConfigurator.Configure(LogManager.GetRepository(typeof(Logger).Assembly), appender);
+            BasicConfigurator.Configure(repository, appender);
 
             // 保存期限切れのログを削除
             Util.DeleteExpireFile(conf.LogDir, DateTime.Today.AddDays(-conf.LogSaveDays));
