@@ -26,6 +26,9 @@ if [ -n "$need" ]; then
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 
+# pg_dump.exe・pg_restore.exe のシムを DBツールフォルダ（conf/Config.xml）に置く
+install -D -m 755 -t /opt/evrino/pgbin "$here/../stubs/pg_dump.exe" "$here/../stubs/pg_restore.exe"
+
 if [ ! -f "$DATA/cluster/PG_VERSION" ]; then
   rm -rf "$DATA"; mkdir -p "$DATA/ssl"; cd "$DATA/ssl"
   # テスト用 CA と localhost のサーバ証明書

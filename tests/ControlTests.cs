@@ -19,7 +19,7 @@ namespace App.Tests
         /// <summary>ファンクションボタンを持つテスト画面</summary>
         private sealed class FrmKeys : FrmInheritBase
         {
-            public int F1, F2, Enter, Back;
+            public int F1, F2, Enter, Back, Ticks;
             public bool AllowUnload = true;
             public ButtonEx BtnF01 = new ButtonEx { Name = "btnF01", Text = "登録" };
             public ButtonEx BtnF02 = new ButtonEx { Name = "btnF02" };
@@ -35,8 +35,12 @@ namespace App.Tests
             protected override void BaseLoadingInitialize()
             {
                 InitFuncButton(FuncButton.F01, () => { F1++; BtnF01.PerformClick(); }, true);
+                // 同じキーの二度目の登録は一度目を置き換える
+                InitFuncButton(FuncButton.F02, "一回目", () => F2 += 10);
                 InitFuncButton(FuncButton.F02, "戻る", () => F2++);
             }
+
+            protected override void BaseTimerTick() => Ticks++;
 
             protected override void BaseEnterKeyDown() => Enter++;
             protected override bool BaseUnloadConfirm() => AllowUnload;
@@ -103,9 +107,17 @@ namespace App.Tests
                 AppContext.GetInstance.Transition(b);
                 var c = new FrmKeys("FrmC");
                 AppContext.GetInstance.Transition(c);
+                // 最初の画面を主画面にしてから後の画面を閉じ（ループは終わらない）、そのタイマーを再開する
+                int exits = 0;
+                EventHandler exit = (s, e) => exits++;
+                AppContext.GetInstance.ThreadExit += exit;
+                first.Ticks = 0;
                 AppContext.GetInstance.TransitionFirst(c);
+                AppContext.GetInstance.ThreadExit -= exit;
                 Assert.Same(first, AppContext.GetInstance.MainForm);
                 Assert.True(b.IsDisposed && c.IsDisposed);
+                Assert.Equal(0, exits);
+                Assert.True(Ui.Pump(() => first.Ticks > 0, 3000));
                 // 主画面を閉じるとメッセージループが終わるので、外してから閉じる
                 AppContext.GetInstance.MainForm = null;
                 first.Close();
@@ -269,6 +281,14 @@ namespace App.Tests
                     }
                 }
                 Assert.Equal(new DateTime(2026, 2, 20), cal.SelectDate);
+
+                // 今日の印は年まで同じ日だけに付く（前年の同じ月日には付かない）
+                cal.SelectDate = DateTime.Today.AddYears(-1);
+                foreach (object label in days)
+                {
+                    PropertyInfo date = label.GetType().GetProperty("Date"), today = label.GetType().GetProperty("Today");
+                    Assert.Equal((DateTime)date.GetValue(label) == DateTime.Today, (bool)today.GetValue(label));
+                }
 
                 var lbl = (LabelEx)typeof(UsrTime).GetField("lblTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(time);
                 Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd"), lbl.Text);

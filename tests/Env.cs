@@ -26,7 +26,6 @@ namespace App.Tests
         public static void Reload()
         {
             Config.GetInstance.LoadSettings(Path.Combine(Root, "conf", "Config.xml"));
-            Config.GetInstance.DbBin = Path.Combine(Root, "stubs");
             Config.GetInstance.LogDir = Path.Combine(Root, "tests", "bin", "log");
             Messages.GetInstance.LoadMessages(Path.Combine(Root, "conf", "Message.txt"));
             Logger.Initialize();

@@ -37,7 +37,8 @@ namespace App.Tests
                 sys.SysAutoDaycloseTm = "00:00";
                 Assert.Equal(today.AddDays(1), s.GetNextDaycloseTm());
                 sys.SysAutoDaycloseTm = "25:30";
-                Assert.Equal(today.AddDays(1).AddMinutes(30), s.GetNextDaycloseTm());
+                DateTime half = today.AddMinutes(30);
+                Assert.Equal(half > DateTime.Now ? half : half.AddDays(1), s.GetNextDaycloseTm());
 
                 sys.SysAutoRebootTm = "00:00";
                 sys.SysAutoRebootCy = 1;

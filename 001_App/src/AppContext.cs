@@ -94,10 +94,15 @@ namespace App
 
         public void TransitionFirst(FrmInheritBase frm)
         {
-            // Every screen after the first in the chain is closed, each running its FormClosed
-            // cleanup. The first screen becomes MainForm again.
-            MainForm = GetOldForm(frm);
+            // The first screen becomes MainForm again before every screen after it in the chain is
+            // closed, each running its FormClosed cleanup, and its timer starts again.
+            FrmInheritBase first = frm;
+            while (first.OldForm != null)
+                first = first.OldForm;
+            MainForm = first;
+            GetOldForm(frm);
             MainForm.Show();
+            first.timMain.Start();
         }
 
         /// <summary>

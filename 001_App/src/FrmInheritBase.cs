@@ -613,7 +613,8 @@ namespace App
 
             if (FuncButtonMap[id] != null)
             {
-                // ボタンが押された時に実行するブロックへ
+                // ボタンが押された時に実行するブロックへ（二重登録しない）
+                FuncButtonMap[id].Click -= new EventHandler(ExecFuncButton);
                 FuncButtonMap[id].Click += new EventHandler(ExecFuncButton);
 
                 // キャプション

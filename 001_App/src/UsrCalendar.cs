@@ -831,7 +831,7 @@ namespace App
                     lbl.Date = firstday;
                     lbl.CurrentMonth = (firstday.Month == month) ? true : false;
                     lbl.Today =
-                        (firstday.Month == todMonth && firstday.Day == todDate) ? true : false;
+                        (firstday.Year == TodayLabel.Date.Year && firstday.Month == todMonth && firstday.Day == todDate) ? true : false;
                     bool sc = false;
                     if (f1 == null)
                     {
