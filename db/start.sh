@@ -45,7 +45,9 @@ if [ ! -f "$DATA/cluster/PG_VERSION" ]; then
   pg "$PGBIN/initdb -D $DATA/cluster -U postgres --auth-local=trust --auth-host=scram-sha-256 -E UTF8 --locale=C.UTF-8" >/dev/null
 fi
 
-if ! pg "$PGBIN/pg_ctl -D $DATA/cluster status" >/dev/null 2>&1; then
+# 応答が無ければ、停止されずに終わった前回のサーバのロックファイル（PID が別のプロセスに再利用されうる）を消して起動する
+if ! "$PGBIN/pg_isready" -q -h "$DATA" -p $PORT; then
+  rm -f "$DATA/cluster/postmaster.pid" "$DATA/.s.PGSQL.$PORT.lock"
   pg "$PGBIN/pg_ctl -D $DATA/cluster -l $DATA/server.log -w start -o \"-c listen_addresses=127.0.0.1 -c port=$PORT -c unix_socket_directories=$DATA -c ssl=on -c ssl_cert_file=$DATA/ssl/server.crt -c ssl_key_file=$DATA/ssl/server.key\"" >/dev/null
 fi
 
