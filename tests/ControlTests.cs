@@ -259,7 +259,7 @@ namespace App.Tests
             Ui.Run(() =>
             {
                 var f = new Form { Size = new Size(400, 400) };
-                var cal = new UsrCalendar { Dock = DockStyle.Fill };
+                var cal = new UsrCalendar();
                 var time = new UsrTime();
                 f.Controls.Add(cal);
                 f.Controls.Add(time);
@@ -289,6 +289,13 @@ namespace App.Tests
                     PropertyInfo date = label.GetType().GetProperty("Date"), today = label.GetType().GetProperty("Today");
                     Assert.Equal((DateTime)date.GetValue(label) == DateTime.Today, (bool)today.GetValue(label));
                 }
+
+                // 既定の大きさで今日ボタンは枠内に見え、押すと別の月から今日の月へ戻って今日を選ぶ
+                var todayLabel = (Label)typeof(UsrCalendar).GetField("TodayLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cal);
+                Assert.True(cal.ClientRectangle.Contains(todayLabel.Bounds), todayLabel.Bounds + " / " + cal.ClientRectangle);
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(todayLabel, new object[] { EventArgs.Empty });
+                Assert.True(Ui.Pump(() => cal.SelectDate == DateTime.Today));
+                Assert.Equal(DateTime.Today, typeof(UsrCalendar).GetField("currentDate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cal));
 
                 var lbl = (LabelEx)typeof(UsrTime).GetField("lblTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(time);
                 Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd"), lbl.Text);

@@ -482,7 +482,7 @@ namespace App
             TodayLabel.Date = currentDate;
             TodayLabel.Text = "□ 今日：" + currentDate.ToString(DATE_FORMAT);
             int w2 = TextRenderer.MeasureText(TodayLabel.Text, this.Font).Width;
-            TodayLabel.Location = new Point(32, h1 - TitleH + 64);
+            TodayLabel.Location = new Point(32, h1 - TitleH + 2);
             TodayLabel.CurrentMonth = true;
             TodayLabel.Click += new EventHandler(Today_Click);
 
