@@ -9,6 +9,8 @@ namespace App.Tests
     /// </summary>
     public class LookupTests
     {
+        private enum Kind { [Section("出荷")] Ship, Other }
+
         public LookupTests() => Env.Init();
 
         [Fact]
@@ -116,7 +118,8 @@ namespace App.Tests
             Assert.Throws<InvalidOperationException>(() => EnumAttribute.GetAttr(DayOfWeek.Monday));
 
             Assert.Equal("SYS", typeof(VSystemEntity).GetProperty("SysAutoDayclose").GetCustomAttribute<SectionAttribute>().Text);
-            Assert.Equal("", SectionAttribute.GetText<FuncButton>(FuncButton.F01));
+            Assert.Equal("出荷", SectionAttribute.GetText<Kind>(Kind.Ship));
+            Assert.Equal("", SectionAttribute.GetText<Kind>(Kind.Other));
         }
     }
 }

@@ -6,7 +6,7 @@ namespace App
     /// <summary>
     /// フォームセクション属性クラス
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = false)]
     public class SectionAttribute : Attribute
     {
         /// <summary>
