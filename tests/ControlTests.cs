@@ -185,6 +185,14 @@ namespace App.Tests
                 header.Checked = true;
                 Assert.Equal(true, grid.Rows[0].Cells[0].Value);
                 Assert.Equal(false, grid.Rows[1].Cells[0].Value);
+                // 行の編集中に見出しを外しても、その行は見出しの値になる
+                grid.Rows[2].Cells[0].Value = false;
+                grid.CurrentCell = grid.Rows[2].Cells[0];
+                grid.BeginEdit(false);
+                ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = true;
+                grid.NotifyCurrentCellDirty(true);
+                header.Checked = false;
+                Assert.Equal(false, grid.Rows[2].Cells[0].Value);
 
                 grid.FirstDisplayedScrollingRowIndex = 10;
                 grid.Sort(grid.Columns["no"], System.ComponentModel.ListSortDirection.Descending);
@@ -243,6 +251,21 @@ namespace App.Tests
                 Assert.Equal(Color.Orange.ToArgb(), s.GetPixel(5, 15).ToArgb());
                 Assert.Equal(Color.WhiteSmoke.ToArgb(), s.GetPixel(35, 15).ToArgb());
                 Assert.Equal(Color.Orange.ToArgb(), s.GetPixel(90, 15).ToArgb());
+                // 現在と前回が同じなら差の橙は出ない
+                s = PaintCell(grid.Rows[0].Cells["s"], "0,99,50,50", style);
+                Assert.Equal(Color.WhiteSmoke.ToArgb(), s.GetPixel(50, 15).ToArgb());
+
+                // 表示中の列の範囲を変えると列が描き直される
+                foreach (DataGridViewColumn column in new DataGridViewColumn[] { grid.Columns["p"], grid.Columns["s"] })
+                {
+                    Ui.Pump(() => false, 300);
+                    int painted = 0;
+                    DataGridViewCellPaintingEventHandler count = (o, e) => { if (e.ColumnIndex == column.Index && e.RowIndex >= 0) painted++; };
+                    grid.CellPainting += count;
+                    if (column is DataGridViewProgressBarColumn pc) pc.Maximum = 200; else ((DataGridViewStackedBarColumn)column).Mimimum = 10;
+                    Assert.True(Ui.Pump(() => painted > 0, 2000), column.Name);
+                    grid.CellPainting -= count;
+                }
 
                 var button = (DataGridViewButtonExCell)grid.Rows[0].Cells["b"];
                 button.Enabled = false;
@@ -293,9 +316,14 @@ namespace App.Tests
                 // 既定の大きさで今日ボタンは枠内に見え、押すと別の月から今日の月へ戻って今日を選ぶ
                 var todayLabel = (Label)typeof(UsrCalendar).GetField("TodayLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cal);
                 Assert.True(cal.ClientRectangle.Contains(todayLabel.Bounds), todayLabel.Bounds + " / " + cal.ClientRectangle);
-                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(todayLabel, new object[] { EventArgs.Empty });
+                MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                onClick.Invoke(todayLabel, new object[] { EventArgs.Empty });
                 Assert.True(Ui.Pump(() => cal.SelectDate == DateTime.Today));
                 Assert.Equal(DateTime.Today, typeof(UsrCalendar).GetField("currentDate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cal));
+                // 今日の月の別の日を選んでいても、今日ボタンは今日を選ぶ
+                cal.SelectDate = DateTime.Today.AddDays(DateTime.Today.Day == 1 ? 1 : -1);
+                onClick.Invoke(todayLabel, new object[] { EventArgs.Empty });
+                Assert.Equal(DateTime.Today, cal.SelectDate);
 
                 var lbl = (LabelEx)typeof(UsrTime).GetField("lblTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(time);
                 Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd"), lbl.Text);
@@ -346,6 +374,14 @@ namespace App.Tests
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(25, 18).ToArgb());
 
                 Assert.Equal(255, clear.BackAlpha);
+                // α値 255 の背景は不透明の黒で塗られる
+                var under = new Bitmap(10, 10);
+                using (Graphics g = Graphics.FromImage(under))
+                {
+                    g.Clear(Color.White);
+                    typeof(TransparentLabel).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(clear, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, 10, 10)) });
+                }
+                Assert.Equal(Color.Black.ToArgb(), under.GetPixel(5, 5).ToArgb());
                 clear.BackAlpha = -5;
                 Assert.Equal(0, clear.BackAlpha);
                 f.Close();

@@ -33,6 +33,8 @@ namespace App.Tests
             Assert.True(Util.IsIPAddress("192.168.0.255"));
             Assert.False(Util.IsIPAddress("256.1.1.1"));
             Assert.False(Util.IsIPAddress("1.2.3"));
+            // 桁の多すぎる組は例外でなく false
+            Assert.False(Util.IsIPAddress("1.2.3.12345678901"));
             Assert.Matches(@"^\d+\.\d+\.\d+\.\d+$", Util.GetIpAddr());
         }
 

@@ -278,7 +278,7 @@ namespace App
             {
                 // Any well-formed JSON is reindented; on failure a message string is returned
                 // instead of throwing, so the result cannot tell valid output from an error.
-                var jsonDoc = System.Text.Json.JsonDocument.Parse(json);
+                using var jsonDoc = System.Text.Json.JsonDocument.Parse(json);
                 return System.Text.Json.JsonSerializer.Serialize(jsonDoc.RootElement, new System.Text.Json.JsonSerializerOptions
                 {
                     WriteIndented = true

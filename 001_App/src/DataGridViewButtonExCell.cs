@@ -89,11 +89,10 @@ namespace App
                 //ボタンを描画する
                 ButtonRenderer.DrawButton(graphics, buttonArea, System.Windows.Forms.VisualStyles.PushButtonState.Disabled);
                 //フォーマットされたデータを表示する
-                if (this.FormattedValue is String)
+                if (formattedValue is String)
                 {
-                    // Uses the cell's own FormattedValue rather than the formattedValue parameter,
-                    // and skips anything that is not a string.
-                    TextRenderer.DrawText(graphics, (string)this.FormattedValue, cellStyle.Font, buttonArea, SystemColors.GrayText);
+                    // Uses the formattedValue parameter, and skips anything that is not a string.
+                    TextRenderer.DrawText(graphics, (string)formattedValue, cellStyle.Font, buttonArea, SystemColors.GrayText);
                 }
             }
             else

@@ -103,7 +103,7 @@ namespace App
                     Color foreColor = dgv.Rows[e.RowIndex].Selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor;
                     // Paint the background and border first and mark the event handled, so the
                     // default header glyph is not drawn over the number.
-                    e.Paint(e.ClipBounds, DataGridViewPaintParts.All);
+                    e.Paint(e.ClipBounds, DataGridViewPaintParts.All & ~(DataGridViewPaintParts.ContentBackground | DataGridViewPaintParts.ContentForeground));
                     e.Handled = true;
                     if (Client)
                     {
@@ -158,6 +158,9 @@ namespace App
         /// </summary>
         private void HeaderCheckBox_CheckedChanged(object sender, EventArgs e)
         {
+            // Clears the current cell first, so that a cell left in edit commits before the new
+            // value is written and does not overwrite it.
+            CurrentCell = null;
             foreach (DataGridViewRow row in Rows)
             {
                 if (row.DefaultCellStyle.ForeColor != Color.Gray)
@@ -165,9 +168,6 @@ namespace App
                     row.Cells[HeaderCheckBoxColumnIndex].Value = HeaderCheckBox.Checked;
                 }
             }
-            // Clears the current cell so that a cell left in edit does not keep its old value over
-            // the newly written one.
-            CurrentCell = null;
         }
 
         private void DataGridViewEx_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)

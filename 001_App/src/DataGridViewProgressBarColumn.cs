@@ -74,6 +74,7 @@ namespace App
                             DataGridViewRow r = DataGridView.Rows.SharedRow(i);
                             ((DataGridViewProgressBarCell)r.Cells[Index]).Maximum = value;
                         }
+                        DataGridView.InvalidateColumn(Index);
                     }
                 }
             }
@@ -104,6 +105,7 @@ namespace App
                             DataGridViewRow r = DataGridView.Rows.SharedRow(i);
                             ((DataGridViewProgressBarCell)r.Cells[Index]).Mimimum = value;
                         }
+                        DataGridView.InvalidateColumn(Index);
                     }
                 }
             }

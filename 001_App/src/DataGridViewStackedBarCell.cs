@@ -64,10 +64,6 @@ namespace App
             bool inRangeCurrent = (currentVal >= Mimimum && currentVal <= Maximum);
             bool inRangeBefore = (beforeVal >= Mimimum && beforeVal <= Maximum);
 
-            // Done after the range checks and the comparison above; the "+1" in each rate below
-            // puts it back.
-            currentVal -= 1;
-
             //セルの境界線を描画する
             if ((paintParts & DataGridViewPaintParts.Border) ==
                 DataGridViewPaintParts.Border)
@@ -125,7 +121,7 @@ namespace App
                     if (minus)
                     {
                         DrawBar(graphics, progressLineBounds, initW, 1, Color.Orange);
-                        // Range 0 to 99, current 50: (49 - 0 + 1) / (99 - 0 + 1) = 0.5 of the
+                        // Range 0 to 99, current 49: (49 - 0 + 1) / (99 - 0 + 1) = 0.5 of the
                         // width. The division is in decimal, so it does not truncate.
                         DrawBar(graphics, progressLineBounds, initW, (double)((currentVal - Mimimum + 1) / (Maximum - Mimimum + 1)), Color.WhiteSmoke);
                         DrawBar(graphics, progressLineBounds, initW, (double)((beforeVal - Mimimum + 1) / (Maximum - Mimimum + 1)), Color.Orange);

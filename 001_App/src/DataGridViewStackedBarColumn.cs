@@ -60,6 +60,7 @@ namespace App
                             DataGridViewRow r = DataGridView.Rows.SharedRow(i);
                             ((DataGridViewStackedBarCell)r.Cells[Index]).Maximum = value;
                         }
+                        DataGridView.InvalidateColumn(Index);
                     }
                 }
             }
@@ -90,6 +91,7 @@ namespace App
                             DataGridViewRow r = DataGridView.Rows.SharedRow(i);
                             ((DataGridViewStackedBarCell)r.Cells[Index]).Mimimum = value;
                         }
+                        DataGridView.InvalidateColumn(Index);
                     }
                 }
             }

@@ -87,9 +87,8 @@ namespace App
             //アルファ値（PNG画像の透明度とは異なる）を設定。
             if (_BackAlpha > 0)
             {
-                // The overlay always uses alpha 48; BackAlpha only decides whether it is drawn
-                // (any value above 0).
-                int Alpha = 48;
+                // The overlay is black with BackAlpha as its alpha; 0 draws no overlay.
+                int Alpha = _BackAlpha;
                 using (SolidBrush brush = new SolidBrush(Color.FromArgb(Alpha, 0, 0, 0)))
                 {
                     Graphics g = e.Graphics;

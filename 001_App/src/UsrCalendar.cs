@@ -591,7 +591,7 @@ namespace App
             moving = true;
             MoveMonth(TodayLabel.Date, () =>
             {
-                DayLabel sdl = getCurrentDayLabel(currentDate.Day);
+                DayLabel sdl = getCurrentDayLabel(TodayLabel.Date.Day);
                 if (sdl != null)
                 {
                     if (SelectDayLabel != null)

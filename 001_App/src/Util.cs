@@ -312,7 +312,7 @@ namespace App
             {
                 string[] ipAddr = val.Split(".".ToCharArray());
 
-                if (ipAddr.Length.Equals(4) && int.Parse(ipAddr[0]) <= 0xff && int.Parse(ipAddr[1]) <= 0xff && int.Parse(ipAddr[2]) <= 0xff && int.Parse(ipAddr[3]) <= 0xff)
+                if (ipAddr.Length.Equals(4) && int.TryParse(ipAddr[0], out int ip0) && ip0 <= 0xff && int.TryParse(ipAddr[1], out int ip1) && ip1 <= 0xff && int.TryParse(ipAddr[2], out int ip2) && ip2 <= 0xff && int.TryParse(ipAddr[3], out int ip3) && ip3 <= 0xff)
                 {
                     return true;
                 }
@@ -399,8 +399,8 @@ namespace App
                 {
                     if (Directory.GetCreationTime(dName) < saveDt)
                     {
-                        // The non-recursive Delete throws if empty subfolders are still inside.
-                        Directory.Delete(dName);
+                        // Empty subfolders still inside (created after saveDt) go with it.
+                        Directory.Delete(dName, true);
                         Logger.Output(NoticeDv.Success, $"保存期限切れファイル削除 [{Path.GetFileName(dName)}]");
                     }
                 }
@@ -546,9 +546,7 @@ namespace App
 
             // 画面中央の位置計算
             int screenLeft = useScreen.Bounds.Left + ((useScreen.Bounds.Width - frm.Width) / 2);
-            // Top is worked out from the working area without the screen's offset, so it is placed
-            // relative to y = 0 of the desktop.
-            int screenTop = (screenHeight - frm.Height) / 2;
+            int screenTop = useScreen.Bounds.Top + ((screenHeight - frm.Height) / 2);
 
             frm.DesktopLocation = new Point(screenLeft, screenTop);
         }
@@ -691,6 +689,10 @@ namespace App
                 {
                     proc.Kill();
                 }
+            }
+            foreach (var proc in procs)
+            {
+                proc.Dispose();
             }
         }
        
