@@ -47,8 +47,8 @@ namespace App
             // The expected value is "min,max,current,before"; with fewer than four parts the cell
             // range stays and both values are 0.
             val = value.ToString().Split(',');
-            currentVal = default(decimal);
-            beforeVal = default(decimal);
+            currentVal = 0;
+            beforeVal = 0;
 
             if (val.Length >= 4)
             {

@@ -75,7 +75,7 @@ namespace App
             try
             {
                 // 左ボタンが押されている場合のみ処理する
-                if (((int)e.Button & (int)MouseButtons.Left) == (int)MouseButtons.Left)
+                if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
                 {
                     this.mousePoint = new System.Drawing.Point(e.X, e.Y);
                 }
@@ -97,7 +97,7 @@ namespace App
             try
             {
                 // 左ボタンが押されている場合のみ処理する
-                if (((int)e.Button & (int)MouseButtons.Left) == (int)MouseButtons.Left)
+                if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
                 {
                     // Moves the form by how far the cursor has moved from the grab point. For
                     // example, a grab at (10,5) with the cursor now at (30,5) moves the form 20

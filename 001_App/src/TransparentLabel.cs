@@ -88,8 +88,7 @@ namespace App
             if (_BackAlpha > 0)
             {
                 // The overlay is black with BackAlpha as its alpha; 0 draws no overlay.
-                int Alpha = _BackAlpha;
-                using (SolidBrush brush = new SolidBrush(Color.FromArgb(Alpha, 0, 0, 0)))
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(_BackAlpha, 0, 0, 0)))
                 {
                     Graphics g = e.Graphics;
                     g.FillRectangle(brush, g.VisibleClipBounds);

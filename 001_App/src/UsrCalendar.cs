@@ -298,8 +298,8 @@ namespace App
         [Browsable(true), DefaultValue(12)]
         public int FontSize
         {
-            get => (int)(this.Font.Size);
-            set => SetBaseFont(new Font("Meiryo UI", (float)value
+            get => (int)this.Font.Size;
+            set => SetBaseFont(new Font("Meiryo UI", value
                 , FontStyle.Regular, GraphicsUnit.Point, 128
             ));
         }
@@ -481,7 +481,6 @@ namespace App
             TodayLabel.AutoSize = true; // false にしたいけど、TextRenderer.MesureText は拡張メソッドではないか。
             TodayLabel.Date = currentDate;
             TodayLabel.Text = "□ 今日：" + currentDate.ToString(DATE_FORMAT);
-            int w2 = TextRenderer.MeasureText(TodayLabel.Text, this.Font).Width;
             TodayLabel.Location = new Point(32, h1 - TitleH + 2);
             TodayLabel.CurrentMonth = true;
             TodayLabel.Click += new EventHandler(Today_Click);
@@ -627,7 +626,7 @@ namespace App
             Panel cp = BodyPanel[curIndex];
             DayLabel firstday = setDayLabelPreferredDate(
                 nextIndex,
-                nextDate, (SelectDayLabel == null) ? false : true
+                nextDate, SelectDayLabel != null
             );
             Point nl = np.Location;
             int dWidth = cp.Width + 2;
@@ -829,9 +828,9 @@ namespace App
                 {
                     DayLabel lbl = Days[curIndex, w, d];
                     lbl.Date = firstday;
-                    lbl.CurrentMonth = (firstday.Month == month) ? true : false;
+                    lbl.CurrentMonth = firstday.Month == month;
                     lbl.Today =
-                        (firstday.Year == TodayLabel.Date.Year && firstday.Month == todMonth && firstday.Day == todDate) ? true : false;
+                        firstday.Year == TodayLabel.Date.Year && firstday.Month == todMonth && firstday.Day == todDate;
                     bool sc = false;
                     if (f1 == null)
                     {
@@ -843,7 +842,7 @@ namespace App
                     }
                     lbl.Selected = sc;
                     FontStyle fs;
-                    if ((int)firstday.DayOfWeek == 0 || firstday.DayOfWeek == DayOfWeek.Saturday)
+                    if (firstday.DayOfWeek == DayOfWeek.Sunday || firstday.DayOfWeek == DayOfWeek.Saturday)
                     {
                         fs = FontStyle.Bold;
                     }

@@ -598,7 +598,7 @@ namespace App
                 float fCorner = 8; // 角円ｻｲｽﾞ
                 // 0.41421356 is √2−1; with fCorner 8 the control handle is about 3.31 px from each
                 // corner point.
-                float fKappa = (float)(0.4142135600000001 * fCorner); //角丸近似曲線
+                float fKappa = (float)(0.41421356 * fCorner); //角丸近似曲線
 
                 int fR = Util.GetInt(fromColor.R);
                 int fG = Util.GetInt(fromColor.G);
@@ -981,7 +981,7 @@ namespace App
         {
             // Null options give the System.Text.Json defaults; serializing as object uses the
             // runtime type.
-            return JsonSerializer.Serialize<object>(obj, (JsonSerializerOptions)null);
+            return JsonSerializer.Serialize<object>(obj);
         }
 
         /// <summary>
@@ -991,7 +991,7 @@ namespace App
         /// <returns></returns>
         public static T JsonDeserialize<T>(object obj)
         {
-            return JsonSerializer.Deserialize<T>(obj.ToString(), (JsonSerializerOptions)null);
+            return JsonSerializer.Deserialize<T>(obj.ToString());
         }
         #endregion
                 
