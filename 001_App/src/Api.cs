@@ -81,7 +81,7 @@ namespace App
         /// <exception cref="JsonException">error</exception>
         public async System.Threading.Tasks.Task<T> ApiRequest<T>(string url, HttpMethod method, string? token, List<KeyValuePair<string, string>>? values = null) where T : new()
         {
-            Logger.Output(0, url);
+            Logger.Output(NoticeDv.Success, url);
 
             // status code clear
             this.LastStatusCode = 0;
@@ -127,7 +127,7 @@ namespace App
                     }
                     catch (JsonException ex)
                     {
-                        Logger.Output(1, json);
+                        Logger.Output(NoticeDv.Failure, json);
                         // The raw body is kept so callers can show what could not be parsed; the
                         // thrown exception carries the status code and parser message.
                         LastErrorMessage = json;
@@ -137,7 +137,7 @@ namespace App
             }
             else
             {
-                Logger.Output(1, response);
+                Logger.Output(NoticeDv.Failure, response);
 
                 this.LastStatusCode = (int)response.StatusCode;
 
@@ -166,7 +166,7 @@ namespace App
         /// </summary>
         public async System.Threading.Tasks.Task<T> ApiRequest<T>(string url, HttpMethod method, string? token, string? values = null) where T : new()
         {
-            Logger.Output(0, url);
+            Logger.Output(NoticeDv.Success, url);
 
             // status code clear
             this.LastStatusCode = 0;
@@ -194,7 +194,7 @@ namespace App
                 // コンテンツを[string]に取得する
                 var json = await response.Content.ReadAsStringAsync();
                 // The whole success body is logged, so large replies end up in the log in full.
-                Logger.Output(0, json);
+                Logger.Output(NoticeDv.Success, json);
                 if (string.IsNullOrWhiteSpace(json))
                 {
                     // 空ボディでも T に落とし込む
@@ -216,7 +216,7 @@ namespace App
                     }
                     catch (JsonException ex)
                     {
-                        Logger.Output(1, json);
+                        Logger.Output(NoticeDv.Failure, json);
                         LastErrorMessage = json;
                         throw new Exception($"応答の解析に失敗しました。({this.LastStatusCode}:JSONとして解析できません) {ex.Message}");
                     }
@@ -224,7 +224,7 @@ namespace App
             }
             else
             {
-                Logger.Output(1, response);
+                Logger.Output(NoticeDv.Failure, response);
 
                 this.LastStatusCode = (int)response.StatusCode;
 

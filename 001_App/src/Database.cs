@@ -267,7 +267,7 @@ namespace App
 
             if (logput)
             {
-                Report(0, string.Format("{0}{1}", Conv(query), poParams?.GetString()));
+                Report(NoticeDv.Success, string.Format("{0}{1}", Conv(query), poParams?.GetString()));
             }
 
             try
@@ -313,7 +313,7 @@ namespace App
 
             if (logput)
             {
-                Report(0, string.Format("{0}{1}", Conv(query), poParams?.GetString()));
+                Report(NoticeDv.Success, string.Format("{0}{1}", Conv(query), poParams?.GetString()));
             }
 
             try
@@ -343,7 +343,7 @@ namespace App
         public void Copy(object poSql, string filepath, Encoding encode = null)
         {
             string copySql = poSql.ToString();
-            Report(0, Conv(copySql));
+            Report(NoticeDv.Success, Conv(copySql));
 
             try
             {
@@ -403,7 +403,7 @@ namespace App
         public void BulkCopy(object poSql, string filepath, Encoding encode = null)
         {
             string copySql = poSql.ToString();
-            Report(0, Conv(copySql));
+            Report(NoticeDv.Success, Conv(copySql));
 
             try
             {
@@ -568,7 +568,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
                 Message = string.Format("{0}取込失敗({1})", EnumAttribute.GetAttr(FileDv.SortCdYamato), ex.Message);
                 return false;
@@ -681,7 +681,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
                 Message = string.Format("{0}取込失敗({1})", EnumAttribute.GetAttr(FileDv.SortCdJp), ex.Message);
                 return false;
@@ -787,7 +787,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
                 Message = string.Format("{0}取込失敗({1})", EnumAttribute.GetAttr(FileDv.SortCdSbs), ex.Message);
                 return false;
@@ -893,7 +893,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
                 Message = string.Format("{0}取込失敗({1})", EnumAttribute.GetAttr(fileDv), ex.Message);
                 return false;
@@ -1051,7 +1051,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
                 Message = string.Format("{0}取込失敗({1})", EnumAttribute.GetAttr(FileDv.Order), ex.Message);
                 return false;
@@ -1245,7 +1245,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
 
                 // ファイル削除
@@ -1270,7 +1270,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
 
                 // フラグを元に戻す
                 try
@@ -1284,7 +1284,7 @@ namespace App
                 }
                 catch (Exception exRestore)
                 {
-                    Logger.Output(1, exRestore);
+                    Logger.Output(NoticeDv.Failure, exRestore);
                     RollBack();
                 }
 
@@ -1415,7 +1415,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
 
                 // ファイル削除
@@ -1437,7 +1437,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
 
                 // フラグを元に戻す
                 try
@@ -1448,7 +1448,7 @@ namespace App
                 }
                 catch (Exception exRestore)
                 {
-                    Logger.Output(1, exRestore);
+                    Logger.Output(NoticeDv.Failure, exRestore);
                     RollBack();
                 }
 
@@ -1576,7 +1576,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
 
                 // ファイル削除
@@ -1596,7 +1596,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
 
                 // フラグを元に戻す
                 try
@@ -1607,7 +1607,7 @@ namespace App
                 }
                 catch (Exception exRestore)
                 {
-                    Logger.Output(1, exRestore);
+                    Logger.Output(NoticeDv.Failure, exRestore);
                     RollBack();
                 }
 
@@ -1735,7 +1735,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
                 RollBack();
 
                 // ファイル削除
@@ -1755,7 +1755,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
 
                 // フラグを元に戻す
                 try
@@ -1766,7 +1766,7 @@ namespace App
                 }
                 catch (Exception exRestore)
                 {
-                    Logger.Output(1, exRestore);
+                    Logger.Output(NoticeDv.Failure, exRestore);
                     RollBack();
                 }
 
@@ -1853,7 +1853,7 @@ namespace App
                 Directory.CreateDirectory(Session.GetInstance.SystemInfo.SysDumpSavePath);
             }
 
-            Report(0, string.Format("{0}{1}", exeFile, arguments));
+            Report(NoticeDv.Success, string.Format("{0}{1}", exeFile, arguments));
             string error = RunTool(exeFile, arguments);
 
             if (!string.IsNullOrEmpty(error))
@@ -1902,7 +1902,7 @@ namespace App
                 File.Delete(dumpFile);
             }
 
-            Report(0, string.Format("{0}{1}", exeFile, arguments));
+            Report(NoticeDv.Success, string.Format("{0}{1}", exeFile, arguments));
             string error = RunTool(exeFile, arguments);
 
             if (!string.IsNullOrEmpty(error))
@@ -1946,7 +1946,7 @@ namespace App
                 Execute(string.Format("TRUNCATE TABLE {0}", tableName), null, true);
             }
 
-            Report(0, string.Format("{0}{1}", exeFile, arguments));
+            Report(NoticeDv.Success, string.Format("{0}{1}", exeFile, arguments));
             string error = RunTool(exeFile, arguments);
 
             if (!string.IsNullOrEmpty(error))
@@ -2045,27 +2045,27 @@ namespace App
             {
                 // 出荷・統合
                 case "Evrino.Client":
-                    appKbn = 1;
+                    appKbn = AppKbn.Client;
                     break;
                 // 入出荷
                 case "Evrino.WorkClient":
-                    appKbn = 2;
+                    appKbn = AppKbn.WorkClient;
                     break;
                 // 送り状印刷
                 case "Evrino.LabelPrint":
-                    appKbn = 2;
+                    appKbn = AppKbn.WorkClient;
                     break;
                 // 取込
                 case "Evrino.Recv":
-                    appKbn = 4;
+                    appKbn = AppKbn.Recv;
                     break;
                 // 出力
                 case "Evrino.Send":
-                    appKbn = 5;
+                    appKbn = AppKbn.Send;
                     break;
                 // 日次
                 case "Evrino.Dayclose":
-                    appKbn = 6;
+                    appKbn = AppKbn.Dayclose;
                     break;
             }
 

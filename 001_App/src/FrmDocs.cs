@@ -64,7 +64,7 @@ namespace App
                     using (TcpClient client = new TcpClient(host, port))
                     using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
                     {
-                        Logger.Output(0, string.Format("スキャナ接続({0}:{1})", host, port));
+                        Logger.Output(NoticeDv.Success, string.Format("スキャナ接続({0}:{1})", host, port));
                         StringBuilder code = new StringBuilder();
                         int c;
                         while ((c = reader.Read()) != -1)
@@ -80,11 +80,11 @@ namespace App
                             }
                         }
                     }
-                    Logger.Output(2, string.Format("スキャナ切断({0}:{1})", host, port));
+                    Logger.Output(NoticeDv.Warning, string.Format("スキャナ切断({0}:{1})", host, port));
                 }
                 catch (Exception ex)
                 {
-                    Logger.Output(1, ex);
+                    Logger.Output(NoticeDv.Failure, ex);
                 }
 
                 Thread.Sleep(5000);

@@ -170,7 +170,7 @@ namespace App
 
                 // Tag must be set on every screen; a null Tag throws here, and the catch below
                 // then skips scanner hookup, buttons, subclass init and timer start.
-                Logger.Output(0, string.Format("<{0}>画面表示({1})", this.Name, Tag.ToString().Replace("\n", string.Empty)));
+                Logger.Output(NoticeDv.Success, string.Format("<{0}>画面表示({1})", this.Name, Tag.ToString().Replace("\n", string.Empty)));
                 ProcNm = string.Format("[{0}{1}]{2}", Config.GetInstance.ProcNo, Config.GetInstance.LineNo, Tag);
 
                 if (UseScanner)
@@ -228,7 +228,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
             }
         }
 
@@ -240,7 +240,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
             }
         }
 
@@ -261,11 +261,11 @@ namespace App
 
                 BaseTerminate();
 
-                Logger.Output(0, string.Format("<{0}>画面クローズ", Name));
+                Logger.Output(NoticeDv.Success, string.Format("<{0}>画面クローズ", Name));
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
             }
         }
 
@@ -379,7 +379,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
             }
         }
 
@@ -423,7 +423,7 @@ namespace App
             {
                 try
                 {
-                    Logger.Output(0, string.Format("<{0}>バーコード受信({1})", Name, e.Value));
+                    Logger.Output(NoticeDv.Success, string.Format("<{0}>バーコード受信({1})", Name, e.Value));
 
                     // The shortened value is written back into e.Value, so later subscribers to
                     // the same event see it truncated. For example, with MaxLength 10 a
@@ -688,7 +688,7 @@ namespace App
                 Button btn = (Button)sender;
 
                 // ファンクションキー押下時ロギング
-                Logger.Output(0, string.Format("<{0}>{1} Click({2})", Name, btn.Name, btn.Text.Trim()));
+                Logger.Output(NoticeDv.Success, string.Format("<{0}>{1} Click({2})", Name, btn.Name, btn.Text.Trim()));
 
                 // 事前処理
                 BaseBeforeAction();
@@ -782,7 +782,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Output(1, ex);
+                Logger.Output(NoticeDv.Failure, ex);
             }
         }
 
@@ -809,7 +809,7 @@ namespace App
 
         protected virtual void ShowErrorMessage(Exception ex)
         {
-            Logger.Output(1, ex);
+            Logger.Output(NoticeDv.Failure, ex);
             Messages.GetInstance.Show("MSG_E_99999", new object[] { ex.Message });
         }
 

@@ -231,7 +231,7 @@ namespace App
         /// </summary>
         /// <param name="val">オブジェクト</param>
         /// <param name="lvl">ログレベル</param>
-        protected void Report(object val, int lvl = 0)
+        protected void Report(object val, int lvl = NoticeDv.Success)
         {
             // Invoke allows callers on any thread; on the UI thread the block runs inline.
             Invoke(new Action(() =>
@@ -246,12 +246,12 @@ namespace App
                     // Logger still receives the whole object.
                     if (ex != null)
                     {
-                        lvl = 1;
+                        lvl = NoticeDv.Failure;
                         text = ex.Message;
                     }
 
                     // 表示情報
-                    string k = lvl == 0 ? "i" : lvl == 2 ? "w" : "e";
+                    string k = lvl == NoticeDv.Success ? "i" : lvl == NoticeDv.Warning ? "w" : "e";
                     Logger.Output(lvl, val);
                     lvwLog.Items.Insert(0, string.Format("{0:HH:mm:ss.fff} {1} {2}", DateTime.Now, k, text));
                     // Newest entries are at the top. One entry is removed once the count reaches
@@ -264,7 +264,7 @@ namespace App
                 }
                 catch (Exception ex)
                 {
-                    Logger.Output(1, ex);
+                    Logger.Output(NoticeDv.Failure, ex);
                 }
 
                 // The list repaints during long UI-thread work, but other queued events may run
@@ -344,7 +344,7 @@ namespace App
             const int WM_SYSKEYDOWN = 0x0104;
             // Alt+F4 arrives as WM_SYSKEYDOWN with the F4 key code and is turned into a normal
             // Close, which WndProc lets through.
-            if (msg.Msg == WM_SYSKEYDOWN && msg.WParam.ToInt32() == 0x73)
+            if (msg.Msg == WM_SYSKEYDOWN && msg.WParam.ToInt32() == (int)Keys.F4)
             {
                 Close();
                 return true;

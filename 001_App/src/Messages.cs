@@ -227,7 +227,7 @@ namespace App
         {
             // The exception is logged before the dialog opens, so it is recorded even if the
             // dialog fails.
-            Logger.Output(1, ex);
+            Logger.Output(NoticeDv.Failure, ex);
             
             return Show("MSG_E_99999", ex.Message);
         }
