@@ -700,7 +700,7 @@ namespace App
             DataTable dt;
             int copyCountTmpSortCd;
             int copyCountTmpSortCdInvalid;
-            int resultInsertSortCdJp;
+            int resultInsertSortCdSbs;
             string resultInsertSortCdMessage;
 
             BeginTrans();
@@ -777,7 +777,7 @@ namespace App
 
                 copyCountTmpSortCd = Util.GetInt(dt.Rows[0][0]);
                 copyCountTmpSortCdInvalid = Util.GetInt(dt.Rows[0][1]);
-                resultInsertSortCdJp = Util.GetInt(dt.Rows[0][2]);
+                resultInsertSortCdSbs = Util.GetInt(dt.Rows[0][2]);
                 resultInsertSortCdMessage = Util.GetStr(dt.Rows[0][3]);
 
                 Commit();
@@ -806,7 +806,7 @@ namespace App
             DataTable dt;
             int copyCountTmpSortCd;
             int copyCountTmpSortCdInvalid;
-            int resultInsertSortCdJp;
+            int resultInsertSortCdSeino;
             string resultInsertSortCdMessage;
 
             BeginTrans();
@@ -882,7 +882,7 @@ namespace App
 
                 copyCountTmpSortCd = Util.GetInt(dt.Rows[0][0]);
                 copyCountTmpSortCdInvalid = Util.GetInt(dt.Rows[0][1]);
-                resultInsertSortCdJp = Util.GetInt(dt.Rows[0][2]);
+                resultInsertSortCdSeino = Util.GetInt(dt.Rows[0][2]);
                 resultInsertSortCdMessage = Util.GetStr(dt.Rows[0][3]);
 
                 Commit();
@@ -2007,11 +2007,11 @@ namespace App
         private static string InsertSeq(string path, int seq)
         {
             string directoryName = Path.GetDirectoryName(path);
-            string fileNname = Path.GetFileNameWithoutExtension(path);
+            string fileName = Path.GetFileNameWithoutExtension(path);
             string extension = Path.GetExtension(path);
             // The sequence is padded to three digits and placed before the extension. For example,
             // "C:\out\a.csv" with 7 gives "C:\out\a_007.csv", and 1234 gives "a_1234.csv".
-            string insertName = string.Format("{0}_{1:000}{2}", fileNname, seq, extension);
+            string insertName = string.Format("{0}_{1:000}{2}", fileName, seq, extension);
             return string.IsNullOrEmpty(directoryName) ? insertName : Path.Combine(directoryName, insertName);
         }
 
